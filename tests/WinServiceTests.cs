@@ -1,0 +1,65 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+// The tests share the service singleton, the log folder and the thread pool's limits.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Brarolix.Dalvazo.Adapter.Tests
+{
+    public class WinServiceTests
+    {
+        const string Starting = "01.超眸开始启动服务", Started = "02.超眸服务启动成功";
+        const string Stopping = "01.超眸开始停止服务", Stopped = "02.超眸服务停止";
+
+        class TestService : WinService
+        {
+            public void CallOnStart() { OnStart(new string[0]); }
+            public void CallOnStop() { OnStop(); }
+        }
+
+        readonly string logDir = Path.Combine(Path.GetDirectoryName(typeof(LogHelper).Assembly.Location), "Log");
+        readonly TestService service = new TestService();
+
+        public WinServiceTests()
+        {
+            if (Directory.Exists(logDir))
+                Directory.Delete(logDir, true);
+        }
+
+        // The message of each log line, oldest first, with time and level cut off.
+        string[] Messages()
+        {
+            if (!Directory.Exists(logDir))
+                return new string[0];
+            return Directory.GetFiles(logDir).OrderBy(f => f).SelectMany(File.ReadAllLines)
+                .Select(l => l.Substring(l.IndexOf("] ") + 2)).ToArray();
+        }
+
+        // Starts the service, waits for its worker to report, then stops it, as a service manager would.
+        void StartAndStop()
+        {
+            int before = Messages().Count(m => m == Started);
+            service.CallOnStart();
+            Assert.True(SpinWait.SpinUntil(() => Messages().Count(m => m == Started) > before, 10000));
+            service.CallOnStop();
+        }
+
+        [Fact]
+        public void StartThenStopLogsEachStepInOrder()
+        {
+            StartAndStop();
+            Assert.Equal(new[] { Starting, Started, Stopping, Stopped }, Messages());
+        }
+
+        [Fact]
+        public void StopBeforeStartDoesNoHarmAndTheServiceRestarts()
+        {
+            service.CallOnStop();
+            StartAndStop();
+            StartAndStop();
+            Assert.Equal(new[] { Stopping, Stopped, Starting, Started, Stopping, Stopped, Starting, Started, Stopping, Stopped }, Messages());
+        }
+    }
+}
