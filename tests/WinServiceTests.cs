@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -33,8 +34,15 @@ namespace Brarolix.Dalvazo.Adapter.Tests
         {
             if (!Directory.Exists(logDir))
                 return new string[0];
-            return Directory.GetFiles(logDir).OrderBy(f => f).SelectMany(File.ReadAllLines)
+            return Directory.GetFiles(logDir).OrderBy(f => f).SelectMany(ReadLines)
                 .Select(l => l.Substring(l.IndexOf("] ") + 2)).ToArray();
+        }
+
+        // Leaves the file open to the service's writer: under a plain read its append would fail.
+        static string[] ReadLines(string file)
+        {
+            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return reader.ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         // Starts the service, waits for its worker to report, then stops it, as a service manager would.
