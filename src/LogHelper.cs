@@ -10,6 +10,7 @@ namespace Brarolix.Dalvazo.Adapter
     public static class LogHelper
     {
         private static readonly object locker = new object();
+        private static readonly string logDir = Path.Combine(Path.GetDirectoryName(typeof(LogHelper).Assembly.Location), "Log");
 
         public static void Info(string message)
         {
@@ -24,13 +25,12 @@ namespace Brarolix.Dalvazo.Adapter
         private static void Write(string level, string message)
         {
             var now = DateTime.Now;
-            var dir = Path.Combine(Path.GetDirectoryName(typeof(LogHelper).Assembly.Location), "Log");
             var line = now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + message + Environment.NewLine;
             // One writer at a time, so lines from several threads never interleave.
             lock (locker)
             {
-                Directory.CreateDirectory(dir);
-                File.AppendAllText(Path.Combine(dir, now.ToString("yyyyMMdd") + ".log"), line, Encoding.UTF8);
+                Directory.CreateDirectory(logDir);
+                File.AppendAllText(Path.Combine(logDir, now.ToString("yyyyMMdd") + ".log"), line, Encoding.UTF8);
             }
         }
     }

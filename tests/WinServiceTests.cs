@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 // The tests share the service singleton, the log folder and the thread pool's limits.
@@ -68,6 +69,14 @@ namespace Brarolix.Dalvazo.Adapter.Tests
             StartAndStop();
             StartAndStop();
             Assert.Equal(new[] { Stopping, Stopped, Starting, Started, Stopping, Stopped, Starting, Started, Stopping, Stopped }, Messages());
+        }
+
+        [Fact]
+        public void LogKeepsEveryLineWhenThreadsLogAtOnce()
+        {
+            var expected = Enumerable.Range(0, 200).Select(i => "line " + i).ToArray();
+            Parallel.ForEach(expected, LogHelper.Info);
+            Assert.Equal(expected, Messages().OrderBy(m => int.Parse(m.Substring(5))));
         }
     }
 }
