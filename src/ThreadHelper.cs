@@ -17,8 +17,8 @@ namespace Brarolix.Dalvazo.Adapter
         /// <param name="killAlive">处于活动状态时是否重新终结</param>
         public static void StartBgThread(ref Thread t, ParameterizedThreadStart pts, object state, bool killAlive)
         {
-            // Every failure here, including a null delegate, is swallowed; t may then be left
-            // unstarted.
+            // Every failure here, including a null delegate, is passed on to the caller; t may then
+            // be left unstarted.
             try
             {
                 if (t == null)
@@ -53,7 +53,7 @@ namespace Brarolix.Dalvazo.Adapter
                 t.Name = pts == null ? "StartBgThread" : pts.Method.Name;
                 t.Start(state);
             }
-            catch { }
+            catch { throw; }
         }
     }
 }

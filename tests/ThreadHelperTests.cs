@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using Xunit;
@@ -69,10 +70,10 @@ namespace Brarolix.Dalvazo.Adapter.Tests
         }
 
         [Fact]
-        public void NullDelegateThrowsNothingAndLeavesNoThread()
+        public void NullDelegateFailureReachesTheCallerAndLeavesNoThread()
         {
             Thread t = null;
-            ThreadHelper.StartBgThread(ref t, null, null, false);
+            Assert.Throws<ArgumentNullException>(() => ThreadHelper.StartBgThread(ref t, null, null, false));
             Assert.Null(t);
         }
     }
