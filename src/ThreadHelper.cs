@@ -19,41 +19,37 @@ namespace Brarolix.Dalvazo.Adapter
         {
             // Every failure here, including a null delegate, is passed on to the caller; t may then
             // be left unstarted.
-            try
+            if (t == null)
+                t = new Thread(pts);
+            else
             {
-                if (t == null)
-                    t = new Thread(pts);
-                else
+                // A running thread is left alone unless killAlive is set; then it is
+                // interrupted, aborted and waited on before anything restarts.
+                if (t.IsAlive)
                 {
-                    // A running thread is left alone unless killAlive is set; then it is
-                    // interrupted, aborted and waited on before anything restarts.
-                    if (t.IsAlive)
+                    if (killAlive)
                     {
-                        if (killAlive)
-                        {
-                            t.Interrupt();
-                            t.Abort();
-                            t.Join();
-                        }
-                        else
-                            return;
+                        t.Interrupt();
+                        t.Abort();
+                        t.Join();
                     }
-                    //复位状态
-                    if (t.ThreadState.ToString().Contains(ThreadState.Stopped.ToString()) ||
-                        t.ThreadState.ToString().Contains(ThreadState.Aborted.ToString()) ||
-                        t.ThreadState.ToString().Contains(ThreadState.AbortRequested.ToString()))
-                    {
-                        t = new Thread(pts);
-                    }
+                    else
+                        return;
                 }
-
-                // Background, so the thread never keeps the process alive on shutdown.
-                t.IsBackground = true;
-                // Named after the target method to tell threads apart in logs and the debugger.
-                t.Name = pts == null ? "StartBgThread" : pts.Method.Name;
-                t.Start(state);
+                //复位状态
+                if (t.ThreadState.ToString().Contains(ThreadState.Stopped.ToString()) ||
+                    t.ThreadState.ToString().Contains(ThreadState.Aborted.ToString()) ||
+                    t.ThreadState.ToString().Contains(ThreadState.AbortRequested.ToString()))
+                {
+                    t = new Thread(pts);
+                }
             }
-            catch { throw; }
+
+            // Background, so the thread never keeps the process alive on shutdown.
+            t.IsBackground = true;
+            // Named after the target method to tell threads apart in logs and the debugger.
+            t.Name = pts == null ? "StartBgThread" : pts.Method.Name;
+            t.Start(state);
         }
     }
 }
