@@ -49,11 +49,11 @@ namespace Brarolix.Dalvazo.Adapter
 
             return Task.Factory.StartNew(obj =>
             {
-                Action<T> Action = (obj as object[])[0] as Action<T>;
+                Action<T> method = (obj as object[])[0] as Action<T>;
                 // A null argument of a value type T fails this cast with an exception inside the
                 // task, so it surfaces only when the task is observed.
-                T Puser = (T)(obj as object[])[1];
-                Action.Invoke(Puser);
+                T arg = (T)(obj as object[])[1];
+                method.Invoke(arg);
             }, state, CreationOptions);
         }
         #endregion
@@ -67,10 +67,10 @@ namespace Brarolix.Dalvazo.Adapter
 
             return Task.Factory.StartNew(obj =>
             {
-                Action<T1, T2> Action = (obj as object[])[0] as Action<T1, T2>;
-                T1 Puser1 = (T1)(obj as object[])[1];
-                T2 Puser2 = (T2)(obj as object[])[2];
-                Action.Invoke(Puser1, Puser2);
+                Action<T1, T2> method = (obj as object[])[0] as Action<T1, T2>;
+                T1 arg1 = (T1)(obj as object[])[1];
+                T2 arg2 = (T2)(obj as object[])[2];
+                method.Invoke(arg1, arg2);
             }, state, CreationOptions);
         }
         #endregion
@@ -84,11 +84,11 @@ namespace Brarolix.Dalvazo.Adapter
 
             return Task.Factory.StartNew(obj =>
             {
-                Action<T1, T2, T3> Action = (obj as object[])[0] as Action<T1, T2, T3>;
-                T1 Puser1 = (T1)(obj as object[])[1];
-                T2 Puser2 = (T2)(obj as object[])[2];
-                T3 Puser3 = (T3)(obj as object[])[3];
-                Action.Invoke(Puser1, Puser2, Puser3);
+                Action<T1, T2, T3> method = (obj as object[])[0] as Action<T1, T2, T3>;
+                T1 arg1 = (T1)(obj as object[])[1];
+                T2 arg2 = (T2)(obj as object[])[2];
+                T3 arg3 = (T3)(obj as object[])[3];
+                method.Invoke(arg1, arg2, arg3);
             }, state, CreationOptions);
         }
 
@@ -125,9 +125,9 @@ namespace Brarolix.Dalvazo.Adapter
             var state = new object[] { action, userState };
             return Task.Factory.StartNew(obj =>
              {
-                 Func<T, R> Action = (obj as object[])[0] as Func<T, R>;
-                 T Puser = (T)(obj as object[])[1];
-                 return Action.Invoke(Puser);
+                 Func<T, R> method = (obj as object[])[0] as Func<T, R>;
+                 T arg = (T)(obj as object[])[1];
+                 return method.Invoke(arg);
              }, state, CreationOptions);
         }
 
@@ -148,10 +148,10 @@ namespace Brarolix.Dalvazo.Adapter
             var state = new object[] { action, userState1, userState2 };
             return Task.Factory.StartNew(obj =>
             {
-                Func<T1, T2, R> Action = (obj as object[])[0] as Func<T1, T2, R>;
-                T1 Puser1 = (T1)(obj as object[])[1];
-                T2 Puser2 = (T2)(obj as object[])[2];
-                return Action.Invoke(Puser1, Puser2);
+                Func<T1, T2, R> method = (obj as object[])[0] as Func<T1, T2, R>;
+                T1 arg1 = (T1)(obj as object[])[1];
+                T2 arg2 = (T2)(obj as object[])[2];
+                return method.Invoke(arg1, arg2);
             }, state, CreationOptions);
         }
         #endregion
