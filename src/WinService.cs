@@ -18,10 +18,9 @@ namespace Brarolix.Dalvazo.Adapter
             {
                 #region 启动服务
 
-                 // Failures are only logged, so the service still reports as started even if the
-                 // task did not start.
-                 DalvazoServiceTask.Intance
-                     .Start();
+                // Failures are only logged, so the service still reports as started even if the
+                // task did not start.
+                DalvazoServiceTask.Intance.Start();
         
                 #endregion
 
